@@ -86,14 +86,14 @@ namespace DalriTix {
             c.Emit(OpCodes.Mul);
             c.Emit(OpCodes.Stloc, damageLocalIndex);
 
-            int attackspeedLocalIndex = 0;
+            int attackSpeedLocalIndex = 0;
             c.GotoNext(
                 x => x.MatchLdfld<CharacterBody>(nameof(CharacterBody.baseAttackSpeed)),
                 x => x.MatchLdarg(0),
                 x => x.MatchLdfld<CharacterBody>(nameof(CharacterBody.levelAttackSpeed))
             );
             c.GotoNext(
-                x => x.MatchStloc(out attackspeedLocalIndex),
+                x => x.MatchStloc(out attackSpeedLocalIndex),
                 x => x.MatchLdcR4(1f)
             );
             c.Index++;
@@ -103,9 +103,9 @@ namespace DalriTix {
                 // 1/1.5 ≈ 0.667, so an attack speed of 3 becomes 2.
                 return self.HasBuff(BuffIndex.AffixHaunted)? 1f/1.5f : 1f;
             });
-            c.Emit(OpCodes.Ldloc, attackspeedLocalIndex);
+            c.Emit(OpCodes.Ldloc, attackSpeedLocalIndex);
             c.Emit(OpCodes.Mul);
-            c.Emit(OpCodes.Stloc, attackspeedLocalIndex);
+            c.Emit(OpCodes.Stloc, attackSpeedLocalIndex);
         }
     }
 }
